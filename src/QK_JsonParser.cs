@@ -122,7 +122,7 @@ public class QK_JsonParser
                     // is a closing bracket on an empty container with an empty token, so "[]"
                     // stays empty instead of gaining one blank item.
                     if ((ptmp_st != PARSEST.PST_ARRAY && ptmp_st != PARSEST.PST_MAP) ||
-                        (cop == ',' || _parse_str[0] != 0 || _parse_array.Peek().Count>0))
+                        (cop == ',' || n.Length != 0 || _parse_array.Peek().Count>0))
                     {
                         QK_JsonValue_Str pjVStr = new QK_JsonValue_Str("");
                         _parse_array.Peek().addValue(n, pjVStr);
