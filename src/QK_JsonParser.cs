@@ -270,6 +270,7 @@ public class QK_JsonParser
                         if (st != PARSEST.PST_ATTVALUE) return false;
 
                         _parse_pop_st();
+                        _parse_reset_str_vernier();
                         // A nested container is built on its own and attached to its parent only
                         // when it closes, under the name pushed before it opened.
                         _parse_array.Push(ch == '{' ? (QK_JsonMultipleValue)new QK_JsonValue_Map() : (QK_JsonMultipleValue)new QK_JsonValue_Array());
