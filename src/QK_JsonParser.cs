@@ -310,6 +310,7 @@ public class QK_JsonParser
                         if (st == PARSEST.PST_ARRAYEND || st == PARSEST.PST_MAPEND)
                         {
                             _parse_pop_st();
+                            _parse_reset_str_vernier();
                             _parse_push_st(PARSEST.PST_ATTNAME);
                         }
                         else
