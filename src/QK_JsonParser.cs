@@ -367,7 +367,7 @@ public class QK_JsonParser
 
     /// <summary>
     /// Escapes with a backslash every character the parser treats as syntax. Names also escape
-    /// spaces, because the parser drops leading blanks in a name. For example, "a:b" becomes
+    /// spaces and tabs, because the parser drops leading blanks in a name. For example, "a:b" becomes
     /// "a\:b", which is one char longer for each escape. A null input is written as the literal
     /// text &lt;null&gt;.
     /// </summary>
@@ -411,7 +411,7 @@ public class QK_JsonParser
                     case ':':case ',':
                     case '[': case ']': case '{': case '}':
                     case '"': case '\'':
-                    case ' ':
+                    case ' ': case '\t':
                         char_list.Add(i);
                         break;
                 }

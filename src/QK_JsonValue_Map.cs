@@ -86,7 +86,8 @@ public class QK_JsonValue_Map : QK_JsonMultipleValue, IEnumerable
 
     /// <summary>
     /// Decodes a hex string two characters per byte, for example "0aff" gives {0x0A, 0xFF}. It
-    /// returns false only when the key has no string value. Bad hex digits make Convert throw.
+    /// returns false only when the key has no string value. A last unpaired character is ignored,
+    /// and bad hex digits make Convert throw.
     /// </summary>
     public bool ByteArrayValue(string name, out byte[] out_value)
     {
@@ -101,7 +102,7 @@ public class QK_JsonValue_Map : QK_JsonMultipleValue, IEnumerable
         char[] hex = new char[2];
 
         int k = 0;
-        for (int i = 0; i < strvlue.Length;)
+        for (int i = 0; i + 1 < nStrLen;)
         {
             hex[0] = strvlue[i++];
             hex[1] = strvlue[i++];
