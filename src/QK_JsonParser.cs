@@ -169,7 +169,7 @@ public class QK_JsonParser
 
         if (pvtype == QK_JsonValue.VTYPE.VT_STR)
         {
-            if (value_tmp == "" && (name_xz != "" || array_size>1 || index>0))
+            if (value_tmp == "" && (name_xz != "" || array_size>1 || index>1))
                 sb.Append(name_xz);
             else
             {

@@ -38,6 +38,10 @@ public class QK_JsonValueTests
         Assert.Equal(",a", map.ToString());
         Assert.True(map.Parse(map.ToString()));
         Assert.Equal(new[] { ":", "a:" }, QK_JsonParserTests.Items(map));
+
+        var list = new QK_JsonValue_Array();
+        list.addStrValue("", "");
+        Assert.Equal(":", list.ToString());
     }
 
     [Fact]
