@@ -216,12 +216,10 @@ public class QK_JsonParser
         // An empty window fails here with line 1, column 0.
         if (bufLen == 0 ||startIndex + bufLen > codeBuf.Length) return false;
 
-        int len_code = bufLen;
-  
         _parse_clear();
 
         // No token can be longer than the input, so a buffer of bufLen chars never overflows.
-        _parse_str = new char[len_code]; _parse_str_vernier = 0;
+        _parse_str = new char[bufLen]; _parse_str_vernier = 0;
 
         _parse_code_vernier = startIndex;
         
@@ -273,7 +271,7 @@ public class QK_JsonParser
                         _parse_reset_str_vernier();
                         // A nested container is built on its own and attached to its parent only
                         // when it closes, under the name pushed before it opened.
-                        _parse_array.Push(ch == '{' ? (QK_JsonMultipleValue)new QK_JsonValue_Map() : (QK_JsonMultipleValue)new QK_JsonValue_Array());
+                        _parse_array.Push(ch == '{' ? (QK_JsonMultipleValue)new QK_JsonValue_Map() : new QK_JsonValue_Array());
                         _parse_push_st(ch == '{' ? PARSEST.PST_MAP : PARSEST.PST_ARRAY);
                         _parse_push_st(PARSEST.PST_ATTNAME);
 
@@ -287,8 +285,7 @@ public class QK_JsonParser
                         if (_parse_curst() != (ch == '}' ? PARSEST.PST_MAP : PARSEST.PST_ARRAY)) return false;
                         _parse_pop_st();
 
-                        QK_JsonMultipleValue pop_array = _parse_array.Peek();
-                        _parse_array.Pop();
+                        QK_JsonMultipleValue pop_array = _parse_array.Pop();
                         // A closing bracket that would close the root itself is an error, because
                         // the root has no brackets in the text.
                         if (pop_array == m_pRootArray) return false;
@@ -349,7 +346,7 @@ public class QK_JsonParser
                     _parse_addch(ch);
                     break;
             }
-        } while (num < len_code);
+        } while (num < bufLen);
 
         // The end of input acts as the root's closing bracket. The stacks must then be back to
         // just the root, or an unclosed quote or bracket is reported.
