@@ -26,8 +26,7 @@ public class QK_JsonValue_Array : QK_JsonMultipleValue
             }
             // The 1-based index and the count let makeItem decide whether an empty string item may
             // be written as a bare name.
-            var tmp = QK_JsonParser.makeItem(ii.Key, ii.Value, readability, slayer, i++, co);
-            sb.Append(tmp);
+            sb.Append(QK_JsonParser.makeItem(ii.Key, ii.Value, readability, slayer, i++, co));
         }
 
         return sb.ToString();

@@ -26,8 +26,7 @@ public class QK_JsonValue_Map : QK_JsonMultipleValue, IEnumerable
 
             // Index 0 is passed here, so the empty-value rule in makeItem depends only on the name
             // and the map size.
-            var tmp = QK_JsonParser.makeItem(ii.Key,ii.Value,readability,slayer,0, co);
-            sb.Append(tmp);
+            sb.Append(QK_JsonParser.makeItem(ii.Key,ii.Value,readability,slayer,0, co));
             i++;
         }
 
@@ -41,7 +40,7 @@ public class QK_JsonValue_Map : QK_JsonMultipleValue, IEnumerable
             int num = 0;
             foreach (KeyValuePair<string, QK_JsonValue> keyValuePair in this.m_array)
             {
-                array[num++] = new KeyValuePair<string, QK_JsonValue>(keyValuePair.Key, keyValuePair.Value);
+                array[num++] = keyValuePair;
             }
 
             return array;
@@ -91,11 +90,11 @@ public class QK_JsonValue_Map : QK_JsonMultipleValue, IEnumerable
     /// </summary>
     public bool ByteArrayValue(string name, out byte[] out_value)
     {
-        string strvlue = StrValue(name);
+        string strvalue = StrValue(name);
         out_value = null;
-        if (strvlue == null) return false;
+        if (strvalue == null) return false;
 
-        int nStrLen = strvlue.Length;
+        int nStrLen = strvalue.Length;
         int nBufLen = nStrLen / 2;
         out_value = new byte[nBufLen];
 
@@ -104,8 +103,8 @@ public class QK_JsonValue_Map : QK_JsonMultipleValue, IEnumerable
         int k = 0;
         for (int i = 0; i + 1 < nStrLen;)
         {
-            hex[0] = strvlue[i++];
-            hex[1] = strvlue[i++];
+            hex[0] = strvalue[i++];
+            hex[1] = strvalue[i++];
 
             string t = new string(hex);
             int v = Convert.ToInt32(t, 16);
